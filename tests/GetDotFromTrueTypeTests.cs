@@ -14,19 +14,21 @@ public class GetDotFromTrueTypeTests
         return GetDotFromTrueType.GetDot(font, GetDotFromTrueType.GetGB2312Coding(ch), ref gm);
     }
 
-    //横笔画数：连续的、大半行都点亮的行算一画
+    //大半行都点亮的行属于横画
+    static bool InBar(bool[,] dot, int y)
+    {
+        int lit = 0;
+        for (int x = 0; x < dot.GetLength(0); x++)
+            if (dot[x, y]) lit++;
+        return lit * 2 > dot.GetLength(0);
+    }
+
+    //横画数：连续的横画行算一画
     static int Bars(bool[,] dot)
     {
         int bars = 0;
-        bool inBar = false;
         for (int y = 0; y < dot.GetLength(1); y++)
-        {
-            int lit = 0;
-            for (int x = 0; x < dot.GetLength(0); x++)
-                if (dot[x, y]) lit++;
-            if (lit * 2 > dot.GetLength(0) && !inBar) bars++;
-            inBar = lit * 2 > dot.GetLength(0);
-        }
+            if (InBar(dot, y) && (y == 0 || !InBar(dot, y - 1))) bars++;
         return bars;
     }
 
@@ -38,7 +40,14 @@ public class GetDotFromTrueTypeTests
         Assert.Equal(new[] { (int)gm.BlackBoxX, (int)gm.BlackBoxY }, new[] { one.GetLength(0), one.GetLength(1) });
         Assert.True(gm.BlackBoxX > gm.BlackBoxY);
         Assert.Equal(1, Bars(one));
-        Assert.Equal(3, Bars(Dot('王', out gm)));
+        bool[,] wang = Dot('王', out gm);
+        Assert.Equal(3, Bars(wang));
+        //横画之间只有竖画，点在中间三分之一
+        int width = wang.GetLength(0);
+        for (int y = 0; y < wang.GetLength(1); y++)
+            for (int x = 0; x < width; x++)
+                if (wang[x, y] && !InBar(wang, y))
+                    Assert.InRange(x, width / 3, width * 2 / 3);
     }
 
     [Fact]
