@@ -57,10 +57,8 @@ int GetGlyphOutline(void *hdc, uint32_t uChar, uint32_t format, GLYPHMETRICS *gm
     if (format != 1 || font == NULL || GdipGetLogFontW(font, hdc, &lf) != 0)
         return GDI_ERROR;
     convert("UTF-8", "UTF-16LE", (char *)lf.lfFaceName, sizeof lf.lfFaceName, face, sizeof face - 1);
-    if (uChar > 0xFF)
-        convert("UTF-32LE", "GBK", code, 2, (char *)&ucs, sizeof ucs);
-    else
-        convert("UTF-32LE", "GBK", code + 1, 1, (char *)&ucs, sizeof ucs);
+    size_t length = uChar > 0xFF ? 2 : 1; /* 双字节时高位在前，ASCII 只取低字节 */
+    convert("UTF-32LE", "GBK", code + 2 - length, length, (char *)&ucs, sizeof ucs);
 
     /* 由 fontconfig 找到字体文件 */
     FcPattern *pattern = FcPatternBuild(NULL, FC_FAMILY, FcTypeString, face, (char *)NULL);
