@@ -1,4 +1,4 @@
-/* 替身(stand-in)：libgdiplus 没有 gdi32.dll 的 SelectObject 和 GetGlyphOutline，这里按 GetDotFromTrueType.cs 的调用补上。
+/* 替身(stand-in)：libgdiplus 没有 gdi32.dll 的 SelectObject、DeleteObject 和 GetGlyphOutline，这里按 GetDotFromTrueType.cs 的调用补上。
  * 字体的名称和像素大小取自 libgdiplus，字体文件由 fontconfig 查找，字形由 FreeType 按每点一位光栅化。
  * 只做 GGO_BITMAP(格式 1)；uChar 是 GB2312/GBK 编码(高字节在前，ASCII 为一个字节)；变换矩阵只会是单位矩阵，不处理。 */
 #include <stdint.h>
@@ -34,6 +34,15 @@ void *SelectObject(void *hdc, void *obj)
     fonts[next_slot] = obj;
     next_slot = (next_slot + 1) % SLOTS;
     return NULL;
+}
+
+/* Mono 的 Font.ToHfont 返回 Font 自己的 GpFont*，由 Font 释放；删除时只让设备上下文不再引用它 */
+int DeleteObject(void *obj)
+{
+    for (int i = 0; i < SLOTS; i++)
+        if (fonts[i] == obj)
+            fonts[i] = NULL;
+    return 1;
 }
 
 static void convert(const char *to, const char *from, char *in, size_t in_size, char *out, size_t out_size)

@@ -24,6 +24,9 @@ namespace TelvaRa
             IntPtr hdc,//handle to DC
             IntPtr obj//handle to object
             );
+        //删除逻辑对象(字体等)，释放它占用的系统资源
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteObject(IntPtr obj);
 
         //获得点阵
         //返回一个二维数组，数组长和宽等于得到的点阵的长和宽
@@ -32,8 +35,8 @@ namespace TelvaRa
             Graphics g = Graphics.FromHwnd(IntPtr.Zero);//获得指定窗口某部分或者整个显示输出的GDI图形对象
             IntPtr hDC = g.GetHdc();//返回与图形相关联的设备上下文的句柄
 
-            IntPtr hOldFont = font.ToHfont();//返回字体的句柄
-            SelectObject(hDC, hOldFont);//把对象obj选入到指定的设备描述表里
+            IntPtr hFont = font.ToHfont();//返回字体的句柄
+            IntPtr hOldFont = SelectObject(hDC, hFont);//把对象obj选入到指定的设备描述表里，返回原来的字体
 
             //下面计算显示此字符串所需的总空间
             MAT2 m = new MAT2();
@@ -53,9 +56,11 @@ namespace TelvaRa
             GetGlyphOutline(hDC, ch, 1, out gm, (uint)intn, pBuffer, ref m);
             //-------一行中的字节数为4的整倍数，下面的为处理这种情况-----
             byte[] stm = new byte[intn];
-            // The bitmap is copied out before the buffer is freed and the DC is released.
+            // The bitmap is copied out before the buffer is freed, the font handle is deleted and the DC is released.
             System.Runtime.InteropServices.Marshal.Copy(pBuffer, stm, 0, intn);
             Marshal.FreeHGlobal(pBuffer);
+            SelectObject(hDC, hOldFont);//选回原来的字体，再删除创建的字体句柄
+            DeleteObject(hFont);
             g.ReleaseHdc(hDC);
             g.Dispose();
             //下面将实行转换，C#中不允许使用位域，麻烦！
