@@ -57,7 +57,7 @@ namespace TelvaRa
             //-------一行中的字节数为4的整倍数，下面的为处理这种情况-----
             byte[] stm = new byte[intn];
             // The bitmap is copied out before the buffer is freed, the font handle is deleted and the DC is released.
-            System.Runtime.InteropServices.Marshal.Copy(pBuffer, stm, 0, intn);
+            Marshal.Copy(pBuffer, stm, 0, intn);
             Marshal.FreeHGlobal(pBuffer);
             SelectObject(hDC, hOldFont);//选回原来的字体，再删除创建的字体句柄
             DeleteObject(hFont);
@@ -121,7 +121,7 @@ namespace TelvaRa
         public static uint GetGB2312Coding(char ch)
         {
             Encoding gb2312 = Encoding.GetEncoding("GB2312");
-            char[] tmpch = new char[1]; tmpch[0] = ch; byte[] bte = gb2312.GetBytes(tmpch);//把字符串转换为指定编码的编码后字节数组
+            byte[] bte = gb2312.GetBytes(new char[] { ch });//把字符串转换为指定编码的编码后字节数组
             uint code = bte[0];
             if (bte.Length > 1)
             {
